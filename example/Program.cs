@@ -15,6 +15,7 @@ public static class Program
         float seconds = args.Length > 2 ? float.Parse (args[2]) : 60;
 
         Manege_code mcode = Layout.Build ();
+        reset button = GameObject.Find ("car").GetComponent<reset> ();
         mcode.lt_slider.value = light_time;
         mcode.set_light_time ();
         mcode.tpm_slider.value = traffic_per_minute;
@@ -26,22 +27,20 @@ public static class Program
             Engine.Step ();
             if (i % 500 == 0)
             {
-                Print (mcode);
+                Print (mcode, button);
             }
         }
 
         mcode.Camera_Cange ();
         Console.WriteLine ("camera button: " + (mcode.Ccamera.enabled ? "Ccamera" : "Rcamera") + " on");
-        reset button = GameObject.Find ("car").GetComponent<reset> ();
         button.Reset ();
         Engine.Run (1);
         Console.WriteLine ("reset button, 1 s later:");
-        Print (mcode);
+        Print (mcode, button);
     }
 
-    static void Print (Manege_code m)
+    static void Print (Manege_code m, reset button)
     {
-        reset button = GameObject.Find ("car").GetComponent<reset> ();
         Counter C = button.Ccounter.GetComponent<Counter> ();
         Counter R = button.Rcounter.GetComponent<Counter> ();
         Transform[] cars = button.GetComponentsInChildren<Transform> ().Skip (1).ToArray ();
