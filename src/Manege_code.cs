@@ -175,8 +175,8 @@ public class Manege_code : MonoBehaviour
         }
 
         // 통과 차량별 평균 UI 실시간 업데이트 부분.
-        Rcarcounter.text = (RAll_car_time / Rcar_pass).ToString ();
-        Ccarcounter.text = (CAll_car_time / Ccar_pass).ToString ();
+        Rcarcounter.text = (Rcar_pass > 0 ? RAll_car_time / Rcar_pass : 0).ToString ();
+        Ccarcounter.text = (Ccar_pass > 0 ? CAll_car_time / Ccar_pass : 0).ToString ();
     }
     //Slider 의 값을 변수에 할당 해주는 구간.
     public void set_light_time ()

@@ -20,9 +20,9 @@ public class Counter : MonoBehaviour
     void Update ()  //60을 곱한 이유는초당 TMP 이기 때문에 시간(초)으로 나누어도 분당을 초당 변경 하기 위해 60을 곱해줌.
     {
         // Cars are divided by elapsed seconds and multiplied by 60 to give cars per minute. For
-        // example, 10 cars in 30 s gives 20. Right after a reset, the elapsed time is 0 and the
-        // result shows as NaN.
-        text.text = (count_car / (Time.time - counting_time) * 60).ToString ();
+        // example, 10 cars in 30 s gives 20. While no time has elapsed since a reset or the first
+        // exit, it shows 0.
+        text.text = (Time.time > counting_time ? count_car / (Time.time - counting_time) * 60 : 0).ToString ();
     }
 		//Reset 버튼 에 의해 수행될 함수
     public void Counter_reset ()
@@ -48,16 +48,17 @@ public class Counter : MonoBehaviour
         {
 
             // The first car to leave restarts the clock, so the rate is measured only from the
-            // first exit onward, yet that car is still counted.
+            // first exit onward, and that car is not counted.
             if (!count_start) //첫 번째 카운팅 시작지점에 도달하였는지 Triger를 체크하여 처음 들어온 경우 카운팅 시간 조절 변수 counting_time 을 재초기화 한다.
             {
                 count_start = true;     //실행이 한번만 실행되차량감지 트리거에서 차가 차가 최초 범위 밖으로 벗어나면 해당 구문이 다시는 실행되지 않는다.
-                // Because this car is counted while timing starts at its own exit, the first
-                // readings are inflated.
                 counting_time = Time.time;
             }
+            else
+            {
+                count_car++;
+            }
             InCarCount--;
-            count_car++;
         }
 
     }

@@ -193,7 +193,7 @@ public class SimulationTests
         float first = Time.time;
         Assert.True (Until (() => counter.InCarCount == 1, 5));
         Assert.True (Until (() => counter.InCarCount == 0, 5));
-        Assert.Equal (2 / (Time.time - first) * 60, float.Parse (counter.text.text), 3);
+        Assert.Equal (1 / (Time.time - first) * 60, float.Parse (counter.text.text), 3);
     }
 
     [Fact]
