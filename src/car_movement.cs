@@ -218,8 +218,9 @@ public class car_movement : MonoBehaviour
 			//들어서는 도로가 역방향이기 때문에 차의 트랜스폼의 up이 아닌 도로에 위치한 빈 오브젝트의 위치를 바라보게 하여 도로를 따라 주행하게 한다.
 			float differenceAngle = Mathf.Atan2 (differenceOfVector.y, differenceOfVector.x) * Mathf.Rad2Deg;
 			transform.rotation = Quaternion.AngleAxis (differenceAngle, Vector3.forward);
-			// This is the same aiming as the left turn but subtracts 181 degrees, so the car
-			// circles the other way around this trigger's object.
+			// This is the same aiming as the left turn but subtracts 181 degrees, which is the
+			// left turn's heading less 2 degrees: the car circles this trigger's object the same
+			// way, and the missing degree pushes it slightly outward on every step.
 			transform.eulerAngles -= new Vector3 (0, 0, 181); //이때 Z 축 회전값이 179도이기 때문에 카메라가 정면을 바라보기 위해선 
 			//180도를 빼야 한다.
 			//좌회전 할때 이런 회전 값이 필요한 이유는 만약 회전을 하지 않고 무조건 left 를 바라보게 한다면 처음 회전 한 후 도로를 따라
